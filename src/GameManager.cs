@@ -35,12 +35,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only records the target and the current scene name; no scene is loaded here.
+    /// Records the target and the current scene name, then loads the target.
     /// </summary>
     public void LoadScene(myScene scene)
     {
         currentScene = scene;
         Progress.game.preScena= SceneManager.GetActiveScene().name;
+        NextScene();
     }
     public void LoadPreScene()
     {
@@ -52,5 +53,6 @@ public class GameManager : MonoBehaviour
                 currentScene =(myScene)item;
             }
         }
+        NextScene();
     }
 }

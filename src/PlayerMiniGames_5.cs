@@ -3,7 +3,6 @@ using System.Collections;
 using FenveFen;
 using Spine.Unity;
 using UnityEngine;
-using FenveFen.SFX;
 
 /// <summary>
 /// Player side of the chase: runs along four lanes, switches lanes or jumps from keys, on-screen

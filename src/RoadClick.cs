@@ -1,5 +1,4 @@
 using System;
-using FenveFen.SFX;
 using UnityEngine;
 
 /// <summary>

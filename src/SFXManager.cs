@@ -198,7 +198,7 @@ public class SFXManager : MonoBehaviour
 
     #region AUDIO ITEM CONTROLLERS
 
-    public SFXManagerItemBase_PlayOnce PlayOnceAudio(PlayAudioType type, AudioClip clip, float startDelay)
+    public SFXManagerItemBase_PlayOnce PlayOnceAudio(PlayAudioType type, AudioClip clip, float startDelay = 0)
     {
         GameObject obj = new GameObject("Sound - " + clip.name);
 
@@ -226,7 +226,7 @@ public class SFXManager : MonoBehaviour
         return item;
     }
 
-    public SFXManagerItemBase_PlayLoop PlayLoopAudio(PlayAudioType type, AudioClip clip, float startDelay, float loopsDelay)
+    public SFXManagerItemBase_PlayLoop PlayLoopAudio(PlayAudioType type, AudioClip clip, float startDelay = 0, float loopsDelay = 0)
     {
         GameObject obj = new GameObject("Loop Sound - " + clip.name);
 
@@ -296,7 +296,7 @@ public class SFXManager : MonoBehaviour
         }
     }
 
-    public SFXManagerItemBase_PlaySequence PlayAudioSequence(PlayAudioType audioType, AudioClip[] clips, float startDelay, float changeDelay = 0, System.Action clipsPlayFinish = null)
+    public SFXManagerItemBase_PlaySequence PlayAudioSequence(PlayAudioType audioType, AudioClip[] clips, float startDelay = 0, float changeDelay = 0, System.Action clipsPlayFinish = null)
     {
 
         GameObject obj = new GameObject("Sequence audios - " + clips.Length);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using AdsManager;
+using FenveFen;
 using DG.Tweening;
 
 /// <summary>

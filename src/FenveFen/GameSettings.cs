@@ -1,0 +1,10 @@
+namespace FenveFen
+{
+    public static class GameSettings
+    {
+        public static bool IsSoundsEnabled()
+        {
+            return Progress.game.isSound;
+        }
+    }
+}
