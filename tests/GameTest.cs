@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -42,5 +43,39 @@ public abstract class GameTest : IDisposable
         go.SetActive(false);
         go.transform.SetParent(parent);
         return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A behaviour as its scene holds it: an inactive object whose unset object references are
+    /// filled, each with a new child named after its field (game behaviours among them wired in
+    /// turn, to the given depth). SetActive(true) then runs Awake and OnEnable.
+    /// </summary>
+    protected static T Scene<T>(string name = null, Transform parent = null, int depth = 2) where T : Component
+    {
+        T c = MakeInactive<T>(name, parent);
+        Wire(c, depth);
+        return c;
+    }
+
+    protected static void Wire(Component c, int depth = 2)
+    {
+        for (Type t = c.GetType(); t.Assembly == typeof(MenuView).Assembly; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField));
+                if (!serialized || (f.GetValue(c) as UnityEngine.Object) != null)
+                    continue;
+                if (f.FieldType == typeof(GameObject))
+                    f.SetValue(c, Make<Transform>(f.Name, c.transform).gameObject);
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                {
+                    var go = new GameObject(f.Name);
+                    go.transform.SetParent(c.transform);
+                    Component added = go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType);
+                    f.SetValue(c, added);
+                    if (depth > 1 && f.FieldType.Assembly == typeof(MenuView).Assembly)
+                        Wire(added, depth - 1);
+                }
+            }
     }
 }
