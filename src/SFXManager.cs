@@ -78,10 +78,6 @@ public class SFXManager : MonoBehaviour
                 // runs Init before the saved settings load.
                 Instance.LoadSFXManagerData();
 
-                // This runs after loading, so the music volume is 0.5 after first access, whatever
-                // volume was saved.
-                Instance.SetMusicVolume(0.5f);
-
             }
 
             else
