@@ -72,10 +72,6 @@ public class TasksManagerItem : MonoBehaviour
             yield return null;
         }
 
-        // A second wait of WorkTime runs after the work loop, so OnTaskEnded fires about 2 x
-        // WorkTime after start.
-        yield return new WaitForSeconds(taskParams.WorkTime);
-
         if (OnTaskEnded != null)
         {
             OnTaskEnded();

@@ -68,7 +68,22 @@ namespace UnityEngine
     // Anchors sit at the parent's centre, so anchoredPosition is the local position in the plane.
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        Vector2 size = new Vector2(100, 100);
+
+        // A change of size sends OnRectTransformDimensionsChange to the object's enabled behaviours.
+        public Vector2 sizeDelta
+        {
+            get => size;
+            set
+            {
+                if (size == value)
+                    return;
+                size = value;
+                foreach (Component c in gameObject.components.ToArray())
+                    if (c is MonoBehaviour mb && mb.isActiveAndEnabled)
+                        mb.Send("OnRectTransformDimensionsChange");
+            }
+        }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
