@@ -290,6 +290,14 @@ namespace RateMePlugin
 
 		public void PuauseAudio(bool pause)
 		{
+			if(pause)
+			{
+				src.Pause();
+			}
+			else
+			{
+				src.UnPause();
+			}
 		}
 
 		// self activation

@@ -32,6 +32,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         double startedAt = double.NegativeInfinity;
+        double pausedAt = double.NaN;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
@@ -46,12 +47,30 @@ namespace UnityEngine
             if (clip == null)
                 return;
             startedAt = Time.unscaledTimeAsDouble;
+            pausedAt = double.NaN;
             Engine.Played.Add(clip.name);
         }
 
-        public void Pause() => startedAt = double.NegativeInfinity;
+        // A paused source keeps its place: UnPause plays on from there.
+        public void Pause()
+        {
+            if (isPlaying)
+                pausedAt = Time.unscaledTimeAsDouble - startedAt;
+            startedAt = double.NegativeInfinity;
+        }
 
-        public void Stop() => startedAt = double.NegativeInfinity;
+        public void UnPause()
+        {
+            if (!double.IsNaN(pausedAt))
+                startedAt = Time.unscaledTimeAsDouble - pausedAt;
+            pausedAt = double.NaN;
+        }
+
+        public void Stop()
+        {
+            startedAt = double.NegativeInfinity;
+            pausedAt = double.NaN;
+        }
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
