@@ -278,7 +278,7 @@ public class MessageView : MessageModel
                     scrollbar.value = cof;
                     yield return null;
                 }
-                int inxRang = Rang.instance.GetRangI(Progress.game.exp - GetStarsOnMiniGames(MiniGanes, time));
+                int inxRang = System.Math.Min(Rang.instance.GetRangI(Progress.game.exp), 8);
                 RightRangs[inxRang + 1].SetActive(true);
                 LeftRangs[inxRang].SetActive(true);
                 WimGame[MiniGanes - 1].SetActive(true);
