@@ -15,6 +15,7 @@ public class HintMiniGame5 : MonoBehaviour
     public void OnEnable()
     {
         isEnable = true;
+        StartCoroutine(Blick());
     }
     public void OnDisable()
     {

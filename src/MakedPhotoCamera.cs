@@ -88,7 +88,7 @@ public class MakedPhotoCamera : MonoBehaviour
 			yield return null;
 		}
         cam.SetActive(false);
-        // Time.timeScale is not restored here; it stays at 0 after the sequence.
+        Time.timeScale = 1;
         _isMakePhotoState = false;
 	}
 	private void OnCanMakePhoto()

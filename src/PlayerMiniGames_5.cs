@@ -103,12 +103,16 @@ public class PlayerMiniGames_5 : MonoBehaviour
         ShiefAIGraphicContainer.OnEnd += End;
         
         HintMiniGame5.OnClickHint += OnHintClick;
+        RoadClick.OnRoadCli += OnRoadClick;
+        RoadClick.OnPlayerCli += OnPlayerClick;
     }
 
     private void OnDisable()
     {
         ShiefAIGraphicContainer.OnEnd -= End;
         HintMiniGame5.OnClickHint -= OnHintClick;
+        RoadClick.OnRoadCli -= OnRoadClick;
+        RoadClick.OnPlayerCli -= OnPlayerClick;
         anim.state.Event -= State_Event;
     }
 
@@ -229,8 +233,8 @@ public class PlayerMiniGames_5 : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets LineIndex to the target and then steps one lane from there, so the player ends one lane
-    /// past the click. For example, LineIndex 1 and a click on 3 give 3, then MoveDown makes it 4.
+    /// Sets LineIndex next to the target and then steps one lane onto it. For example, LineIndex 1
+    /// and a click on 3 give 2, then MoveDown makes it 3.
     /// </summary>
     private void OnRoadClick(int obj)
     {
@@ -244,12 +248,12 @@ public class PlayerMiniGames_5 : MonoBehaviour
 
         if (obj < LineIndex)
         {
-            LineIndex = obj;
+            LineIndex = obj + 1;
             MoveUp();
         }
         else
         {
-            LineIndex = obj;
+            LineIndex = obj - 1;
             MoveDown();
         }
     }

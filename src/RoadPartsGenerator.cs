@@ -66,13 +66,12 @@ public class RoadPartsGenerator : MonoBehaviour {
 
         if (_generatedRoads.Count == 0)
         {
-            // The offset uses the new part's own width, so parts of different widths can overlap
-            // or leave gaps.
-            part.transform.position = FirstRoadParts[FirstRoadParts.Length-1].transform.position + new Vector3(part.GetBounds().size.x, 0f, 0f);
+            // The offset is the last part's width, so parts of different widths join end to end.
+            part.transform.position = FirstRoadParts[FirstRoadParts.Length-1].transform.position + new Vector3(FirstRoadParts[FirstRoadParts.Length-1].GetBounds().size.x, 0f, 0f);
         }
         else
         {
-            part.transform.position = _generatedRoads[_generatedRoads.Count - 1].transform.position + new Vector3(part.GetBounds().size.x, 0f, 0f);
+            part.transform.position = _generatedRoads[_generatedRoads.Count - 1].transform.position + new Vector3(_generatedRoads[_generatedRoads.Count - 1].GetBounds().size.x, 0f, 0f);
         }
         
         part.Init(this);

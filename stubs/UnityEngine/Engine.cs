@@ -200,8 +200,8 @@ namespace UnityEngine
                 mb.Send(message);
         }
 
-        // Clones a tree with its components and their serialized fields; references inside the tree
-        // point at the clones.
+        // Clones a tree with its components and their serialized fields (all of a renderer's or a
+        // collider's); references inside the tree point at the clones.
         internal static GameObject Clone(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
@@ -243,7 +243,7 @@ namespace UnityEngine
         {
             for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (JsonUtility.Serialized(f))
+                    if (JsonUtility.Serialized(f) || from is Renderer || from is Collider2D)
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
             if (from is Behaviour b)
                 ((Behaviour)to).enabled = b.enabled;

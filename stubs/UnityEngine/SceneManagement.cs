@@ -41,6 +41,7 @@ namespace UnityEngine.SceneManagement
                 return;
             active = new Scene { name = pending };
             pending = null;
+            Time.levelLoadedAt = Time.timeAsDouble;
             foreach (GameObject go in Engine.objects.Where(g => g.transform.parent == null && !g.keep).ToList())
                 Engine.DestroyNow(go);
             sceneLoaded?.Invoke(active, LoadSceneMode.Single);

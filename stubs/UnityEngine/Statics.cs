@@ -12,10 +12,11 @@ namespace UnityEngine
     // The host steps the time; every clock advances by the simulated delta, so runs repeat exactly.
     public static class Time
     {
-        internal static double timeAsDouble, unscaledTimeAsDouble;
+        internal static double timeAsDouble, unscaledTimeAsDouble, levelLoadedAt;
 
         public static float time => (float)timeAsDouble;
         public static float unscaledTime => (float)unscaledTimeAsDouble;
+        public static float timeSinceLevelLoad => (float)(timeAsDouble - levelLoadedAt);
         public static float realtimeSinceStartup => (float)unscaledTimeAsDouble;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
@@ -23,7 +24,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            timeAsDouble = unscaledTimeAsDouble = 0;
+            timeAsDouble = unscaledTimeAsDouble = levelLoadedAt = 0;
             deltaTime = unscaledDeltaTime = 0;
             timeScale = 1;
         }
