@@ -14,7 +14,6 @@ public class MiniGame5Tests : GameTest
     RoadPartItem first;
     RoadPartsGenerator road;
     Dictionary<UiPLayerControllBtn.BtnType, Button> btn = new Dictionary<UiPLayerControllBtn.BtnType, Button>();
-    PoleClick pole;
     RoadClick roadClick;
 
     void Build(bool tool = true)
@@ -66,8 +65,10 @@ public class MiniGame5Tests : GameTest
             Set(b, "MoveType", t);
             b.gameObject.SetActive(true);
         }
-        pole = Make<PoleClick>();
+        var pole = Make<PoleClick>();
         pole.player = player;
+        pole.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 2);
+        pole.transform.position = new Vector3(8.8f, 4);
         roadClick = Make<RoadClick>();
         Engine.Step();
     }
@@ -109,10 +110,11 @@ public class MiniGame5Tests : GameTest
     static void Set(object o, string field, object value) =>
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 
-    static void Mouse(PoleClick pole, string message, float y)
+    static void Mouse(bool held, float y)
     {
-        Input.mousePosition = new Vector3(500, y);
-        typeof(PoleClick).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pole, null);
+        Input.mousePosition = new Vector3(1900, y);
+        Input.mouseButtonHeld = held;
+        Engine.Step();
     }
 
     float LaneY => player.PlayerGraphicContainer.transform.localPosition.y;
@@ -155,8 +157,8 @@ public class MiniGame5Tests : GameTest
         Engine.Run(0.25f);
         Assert.Equal(4, player.LineIndex);
         Assert.Equal(-1.5f, LaneY, 2);
-        Mouse(pole, "OnMouseDown", 100);
-        Mouse(pole, "OnMouseUp", 300);
+        Mouse(true, 900);
+        Mouse(false, 1000);
         Engine.Run(0.25f);
         Assert.Equal(3, player.LineIndex);
         btn[UiPLayerControllBtn.BtnType.MoveUp].onClick.Invoke();
@@ -179,7 +181,7 @@ public class MiniGame5Tests : GameTest
         Assert.Equal(0.5f, LaneY, 2);
 
         var jumps = new System.Action[] { () => Input.Press(KeyCode.Space), () => btn[UiPLayerControllBtn.BtnType.Jump].onClick.Invoke(),
-            () => { Mouse(pole, "OnMouseDown", 100); Mouse(pole, "OnMouseUp", 100); }, roadClick.OnPlayerClick };
+            () => { Mouse(true, 900); Mouse(false, 900); }, roadClick.OnPlayerClick };
         foreach (var jump in jumps)
         {
             jump();

@@ -16,6 +16,8 @@ namespace UnityEngine
         static readonly List<(Object target, double at)> destroyQueue = new List<(Object, double)>();
         static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         internal static int frameCount;
+        static GameObject pressed;
+        static bool mouseWasHeld;
 
         /// <summary>Every line that Debug printed.</summary>
         public static readonly List<string> Log = new List<string>();
@@ -37,6 +39,8 @@ namespace UnityEngine
             invokes.Clear();
             destroyQueue.Clear();
             contacts.Clear();
+            pressed = null;
+            mouseWasHeld = false;
             frameCount = 0;
             Time.Reset();
             Input.Reset();
@@ -65,6 +69,7 @@ namespace UnityEngine
                     mb.started = true;
                     mb.Send("Start");
                 }
+            Mouse();
             Broadcast("FixedUpdate");
             Contacts();
             Broadcast("Update");
@@ -112,6 +117,29 @@ namespace UnityEngine
                 Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
             else
                 owner.Send(method);
+        }
+
+        // OnMouseDown to the objects of the collider under the mouse when the button goes down,
+        // OnMouseUp to the same objects when it goes up.
+        static void Mouse()
+        {
+            if (Input.mouseButtonHeld && !mouseWasHeld && Camera.main)
+            {
+                Vector3 p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                pressed = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider2D>()
+                    .FirstOrDefault(c => c.enabled && c.bounds.Intersects(new Bounds(p, Vector3.zero)))?.gameObject;
+                pressed?.Message("OnMouseDown");
+            }
+            else if (!Input.mouseButtonHeld && mouseWasHeld && pressed)
+                pressed.Message("OnMouseUp");
+            mouseWasHeld = Input.mouseButtonHeld;
+        }
+
+        static void Message(this GameObject go, string message)
+        {
+            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+                if (mb.isActiveAndEnabled)
+                    mb.Send(message);
         }
 
         // OnTriggerEnter2D/Exit2D when two enabled colliders on active objects begin or stop overlapping.

@@ -53,13 +53,16 @@ namespace UnityEngine
 
     public enum KeyCode { None, Space, E, R, S, W, Escape }
 
-    // The host holds keys down, presses them for the next frame and moves the mouse.
+    // The host holds keys down, presses them for the next frame, moves the mouse and holds its button.
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly Dictionary<KeyCode, int> pressed = new Dictionary<KeyCode, int>();
 
         public static Vector3 mousePosition { get; set; }
+
+        /// <summary>The left button is held; OnMouseDown/Up reach the collider under the mouse.</summary>
+        public static bool mouseButtonHeld { get; set; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key) || GetKeyDown(key);
 
@@ -81,6 +84,7 @@ namespace UnityEngine
             held.Clear();
             pressed.Clear();
             mousePosition = Vector3.zero;
+            mouseButtonHeld = false;
         }
     }
 
