@@ -119,8 +119,8 @@ public class MovePuppy : MonoBehaviour {
         yield return null;
 		sideAnim.state.Event += EvenAll;
         curDir = traces[0].dir;
-        // Adds a Point wherever direction changes. For right, right, up, up this gives one Point
-        // at traces[1] with dir right; the final run gets none.
+        // Adds a Point wherever direction changes and one at the last trace. For right, right, up,
+        // up this gives a Point at traces[1] with dir right and one at traces[3] with dir up.
         for (int i = 1; i < traces.Count; i++)
         {
             if (traces[i].dir != curDir)
@@ -129,6 +129,7 @@ public class MovePuppy : MonoBehaviour {
                 curDir = traces[i].dir;
             }
         }
+        poins.Add(new Point() { pos = traces[traces.Count - 1].transform.position, dir = curDir });
     }
 
 	/// <summary>
@@ -186,9 +187,9 @@ public class MovePuppy : MonoBehaviour {
 		switch (poins[count].dir)
         {
             case Trace.directotion.up:
-                // Passing the next corner moves on to the next segment and skips this frame's
-                // step.
-                if (transform.position.y >= poins[count+1].pos.y)
+                // Passing this run's corner moves on to the next run and skips this frame's step;
+                // the last run's end is left to the target check.
+                if (count < poins.Count - 1 && transform.position.y >= poins[count].pos.y)
                 {
                     count++;
                     return;
@@ -227,7 +228,7 @@ public class MovePuppy : MonoBehaviour {
                 }
                 break;
             case Trace.directotion.down:
-                if (transform.position.y <= poins[count+1].pos.y)
+                if (count < poins.Count - 1 && transform.position.y <= poins[count].pos.y)
                 {
                     count++;
                     return;
@@ -265,7 +266,7 @@ public class MovePuppy : MonoBehaviour {
                 break;
             case Trace.directotion.left:
                 
-                if (transform.position.x <= poins[count+1].pos.x)
+                if (count < poins.Count - 1 && transform.position.x <= poins[count].pos.x)
                 {
                     count++;
                     return;
@@ -308,7 +309,7 @@ public class MovePuppy : MonoBehaviour {
                 break;
             case Trace.directotion.right:
                 
-                if (transform.position.x >= poins[count+1].pos.x)
+                if (count < poins.Count - 1 && transform.position.x >= poins[count].pos.x)
                 {
                     count++;
                     return;
