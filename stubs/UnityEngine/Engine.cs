@@ -158,6 +158,16 @@ namespace UnityEngine
             contacts = now;
         }
 
+        // A collider that goes inactive or is disabled leaves its contacts at once.
+        internal static void DropContacts(Collider2D collider)
+        {
+            foreach (var pair in contacts.Where(p => p.Item1 == collider || p.Item2 == collider).ToList())
+            {
+                contacts.Remove(pair);
+                Touch("OnTriggerExit2D", pair);
+            }
+        }
+
         static void Touch(string message, (Collider2D a, Collider2D b) pair)
         {
             foreach (var (self, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
@@ -169,16 +179,17 @@ namespace UnityEngine
         // Awake/OnEnable or OnDisable down the tree whose active state changed; deactivating stops coroutines.
         internal static void ActiveChanged(GameObject go, bool active)
         {
-            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+            foreach (Component c in go.components.ToList())
             {
-                if (active)
+                if (c is MonoBehaviour mb && active)
                     mb.Activate();
-                else
+                else if (c is MonoBehaviour other)
                 {
-                    mb.StopAllCoroutines();
-                    if (mb.enabled)
-                        mb.Send("OnDisable");
+                    other.StopAllCoroutines();
+                    other.Deactivate();
                 }
+                else if (c is Collider2D collider && !active)
+                    DropContacts(collider);
             }
             foreach (Transform child in go.transform.children.ToList())
                 if (child.gameObject.activeSelf)
@@ -194,27 +205,26 @@ namespace UnityEngine
                 foreach (Transform child in go.transform.children.ToList())
                     DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToList())
-                    DestroyComponent(c, go.activeInHierarchy);
+                    DestroyComponent(c);
                 go.transform.SetParent(null);
                 go.destroyed = true;
                 objects.Remove(go);
             }
             else if (obj is Component c)
             {
-                DestroyComponent(c, c.gameObject.activeInHierarchy);
+                DestroyComponent(c);
                 c.gameObject.components.Remove(c);
             }
             else
                 obj.destroyed = true;
         }
 
-        static void DestroyComponent(Component c, bool active)
+        static void DestroyComponent(Component c)
         {
             if (c is MonoBehaviour mb)
             {
                 mb.StopAllCoroutines();
-                if (active && mb.enabled)
-                    mb.Send("OnDisable");
+                mb.Deactivate();
                 if (mb.awoken)
                     mb.Send("OnDestroy");
             }

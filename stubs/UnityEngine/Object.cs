@@ -201,12 +201,14 @@ namespace UnityEngine
                 if (enabledValue == value)
                     return;
                 enabledValue = value;
+                if (!value && this is Collider2D collider)
+                    Engine.DropContacts(collider);
                 if (this is MonoBehaviour mb && gameObject.activeInHierarchy)
                 {
                     if (value)
                         mb.Activate();
                     else
-                        mb.Send("OnDisable");
+                        mb.Deactivate();
                 }
             }
         }
@@ -216,7 +218,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started;
+        internal bool awoken, started, live;
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo FindMessage(Type type, string name)
@@ -255,8 +257,21 @@ namespace UnityEngine
                 awoken = true;
                 Send("Awake");
             }
-            if (enabled && !destroyed && gameObject.activeInHierarchy)
+            if (enabled && !destroyed && gameObject.activeInHierarchy && !live)
+            {
+                live = true;
                 Send("OnEnable");
+            }
+        }
+
+        // OnDisable once for each OnEnable.
+        internal void Deactivate()
+        {
+            if (live)
+            {
+                live = false;
+                Send("OnDisable");
+            }
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
