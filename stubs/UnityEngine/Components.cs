@@ -38,9 +38,8 @@ namespace UnityEngine
         public float volume { get; set; } = 1;
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool loop { get; set; }
 
-        public bool isPlaying => clip != null && (loop ? startedAt > double.NegativeInfinity : Time.unscaledTimeAsDouble < startedAt + clip.length);
+        public bool isPlaying => clip != null && Time.unscaledTimeAsDouble < startedAt + clip.length;
 
         public void Play()
         {

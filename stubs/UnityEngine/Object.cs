@@ -218,7 +218,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, live;
+        internal bool awoken, started, onEnableSent;
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo FindMessage(Type type, string name)
@@ -257,9 +257,9 @@ namespace UnityEngine
                 awoken = true;
                 Send("Awake");
             }
-            if (enabled && !destroyed && gameObject.activeInHierarchy && !live)
+            if (enabled && !destroyed && gameObject.activeInHierarchy && !onEnableSent)
             {
-                live = true;
+                onEnableSent = true;
                 Send("OnEnable");
             }
         }
@@ -267,9 +267,9 @@ namespace UnityEngine
         // OnDisable once for each OnEnable.
         internal void Deactivate()
         {
-            if (live)
+            if (onEnableSent)
             {
-                live = false;
+                onEnableSent = false;
                 Send("OnDisable");
             }
         }

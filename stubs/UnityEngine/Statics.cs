@@ -163,27 +163,15 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out JsonElement v) ? v.GetInt32() : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out JsonElement v) ? v.GetSingle() : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out JsonElement v) ? v.GetString() : defaultValue;
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
         public static void SetInt(string key, int value) => Set(key, value);
-
-        public static void SetFloat(string key, float value) => Set(key, value);
 
         public static void SetString(string key, string value) => Set(key, value);
 
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
 
