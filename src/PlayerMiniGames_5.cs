@@ -238,7 +238,7 @@ public class PlayerMiniGames_5 : MonoBehaviour
     /// </summary>
     private void OnRoadClick(int obj)
     {
-        if (move == false)
+        if (move == false || _inMoveState)
         {
             return;
         }

@@ -177,6 +177,35 @@ public class AdsTests : GameTest
     }
 
     [Fact]
+    public void AdsSwitchedBackOnShowTheBannerAgain()
+    {
+        Make<Camera>();
+        var g = Make<ManagerGoogle>();
+        var col = Make<BannerPannelCollider>().GetComponent<BoxCollider2D>();
+        Engine.Run(0.05f);
+        g.DisableAdmob();
+        Near(Vector2.zero, col.size);
+        g.EnableAdmob();
+        Engine.Run(0.05f);
+        Assert.Equal("AdService: banner GAD_BANNER_ID shown at Bottom_Centered (320 : 50)", Engine.Log.Last());
+        Near(new Vector2(3.0555556f, 0.5555556f), col.size);
+    }
+
+    [Fact]
+    public void ANetworkChangeHidesTheBannerOnScreen()
+    {
+        var t = BuildScreen();
+        Pick(t, "FB_c");
+        Engine.Step();
+        Engine.Step();
+        t.ShowBanner();
+        Assert.Equal("AdService: banner FB_C_BANNER_ID shown at Bottom_Centered (320 : 50)", Engine.Log.Last());
+        Pick(t, "Vungle_c");
+        Assert.Contains("AdService: banner FB_C_BANNER_ID hidden", Engine.Log);
+        Assert.DoesNotContain("AdService: banner " + Banner + " hidden", Engine.Log);
+    }
+
+    [Fact]
     public void RewardedVideoReportsCompletionThenClosingAndInteropHearsItOnTheNextFrame()
     {
         var g = Make<ManagerGoogle>();

@@ -196,6 +196,18 @@ public class MiniGame5Tests : GameTest
     }
 
     [Fact]
+    public void ALaneTapDuringAMoveIsDropped()
+    {
+        Build();
+        RoadClick.OnRoadCli(4);
+        Engine.Step();
+        RoadClick.OnRoadCli(1);
+        Engine.Run(0.7f);
+        Assert.Equal(4, player.LineIndex);
+        Assert.Equal(-1.5f, LaneY, 2);
+    }
+
+    [Fact]
     public void ObstacleInThePlayersLaneSlowsHimToHalfUntilHeLeavesIt()
     {
         Build();

@@ -60,6 +60,7 @@ namespace FenveFen
         protected override void RequestBanner(string id, bool forse)
         {
             banner_loading = true;
+            HideBanner();
             banner_unit = id;
             last_banner_request = Time.time;
             AdService.Load(id, (loaded) => { BannerReadyChanged(loaded); });

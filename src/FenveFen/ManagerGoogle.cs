@@ -100,6 +100,7 @@ namespace FenveFen
             if (enabled)
             {
                 provider.EnableAds();
+                provider.ShowBannerAd(!banner_hidden);
             }
             else
             {
