@@ -74,6 +74,8 @@ public class CarAnim : MonoBehaviour
         {
             end = true;
             anim.SetSpineAnimation("WaitCloseWindow", animName.SlowMoveMap.ToString(), false);
+            // An arrival still running stops here, so it neither holds the car nor sets WaitMap.
+            StopAllCoroutines();
             StartCoroutine(MoveEnd());
         }
     }

@@ -24,6 +24,7 @@ public class Character : MonoBehaviour
     Camera cam;
     float height;
     bool move;
+    bool started;
 
     AudioClip step;
     AudioClip write;
@@ -56,9 +57,13 @@ public class Character : MonoBehaviour
         soundStatPreviewMiniGame4 = AudioConfig.instance.GetSound("p-108");
         SoundsWhiste = AudioConfig.instance.GetSound(new List<string> { "p-58", "p-59", "p-60" });
         OnСhangeStanCharacter += СhangeStanCharacter;
+        // OnDisable drops the Spine event handlers, so an enable after Start subscribes them again.
+        if (started)
+            StartCoroutine(Start());
     }
     System.Collections.IEnumerator Start()
     {
+        started = true;
         // Waits two frames before subscribing to Spine events, so the skeleton state exists by
         // then.
         yield return null;

@@ -427,7 +427,7 @@ public class MessageView : MessageModel
     void OnBtnPlayMiniGamesClick()
     {
         SFXManager.Instance.PlayOnceAudio(PlayAudioType.Sound, clickS);
-        Message.SetActive(false);
+        ClosoMessagePanel();
         OnBtnPlayClick(curentGame);
     }
     void OnBtnSkipClick()
@@ -564,12 +564,12 @@ public class MessageView : MessageModel
     }
 
     /// <summary>
-    /// PanelMiniGames itself is not deactivated. Only its per-game views and the Message root are
-    /// hidden.
+    /// Hides the Message root, every panel and the per-game views.
     /// </summary>
     void ClosoMessagePanel()
     {
         Message.SetActive(false);
+        PanelMiniGames.SetActive(false);
         PanelWin.SetActive(false);
         PanelShopReal.SetActive(false);
         PanelWIFI.SetActive(false);

@@ -24,7 +24,7 @@ public class MostWantedItem : MonoBehaviour, IPointerClickHandler, IPointerDownH
 
 	private void OnEnable()
 	{
-        Frame.onClick.AddListener(OnBtnFrameClick);
+        Frame.onClick.AddListener(() => OnPointerClick(null));
     }
 
     private void OnDisable()

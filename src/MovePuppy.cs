@@ -55,6 +55,9 @@ public class MovePuppy : MonoBehaviour {
 		OnMoveChange += MoveChange;
         Trace.OnFinish += NewTraceFinish;
 		OnWhiste += Whiste;
+		// Start subscribes once it has built poins; an enable after that subscribes again.
+		if (poins.Count > 0)
+			sideAnim.state.Event += EvenAll;
     }
 
     void OnDisable()
@@ -62,7 +65,7 @@ public class MovePuppy : MonoBehaviour {
 		OnMoveChange -= MoveChange;
         Trace.OnFinish -= NewTraceFinish;
 		OnWhiste -= Whiste;
-		// Pairs with the subscription made in Start.
+		// Pairs with the subscription made in Start or OnEnable.
 		sideAnim.state.Event -= EvenAll;
     }
 
@@ -105,6 +108,9 @@ public class MovePuppy : MonoBehaviour {
 	void Whiste()
 	{
 		MoveChange (false);
+		// The whistle is on the side skeleton, so it is shown on an up or down run too.
+		sideAnim.gameObject.SetActive(true);
+		frontAnim.gameObject.SetActive(false);
 		curtimeScale = sideAnim.timeScale;
 		sideAnim.timeScale = 1;
 		FenveFen.Utils.SetSpineAnimation(sideAnim, "Whistle");

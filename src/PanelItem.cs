@@ -102,6 +102,11 @@ public class PanelItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         {
             dir = 1;
         }
+        // A tap or a mostly vertical swipe leaves the selection where it is.
+        else
+        {
+            return;
+        }
         // A left swipe moves to the next item, a right swipe to the previous, wrapping at both
         // ends.
         if (dir < 0)

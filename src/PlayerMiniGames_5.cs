@@ -60,7 +60,7 @@ public class PlayerMiniGames_5 : MonoBehaviour
 
     public void ActivateSlowDown(float slowAmmountPersents)
     {
-        Progress.ResetProgress();
+        StartSlowDown(slowAmmountPersents);
 
     }
 
@@ -97,7 +97,8 @@ public class PlayerMiniGames_5 : MonoBehaviour
         _shiefAi = FindObjectOfType<ShiefAIMiniGames_5>();
 
         // Unsubscribed in OnDestroy rather than OnDisable, so button presses still reach a
-        // disabled player.
+        // disabled player; removed first so that an enable again does not add it twice.
+        UiPLayerControllBtn.OnBtnDown -= UiPLayerControllBtnOnBtnDown;
         UiPLayerControllBtn.OnBtnDown += UiPLayerControllBtnOnBtnDown;
 
         ShiefAIGraphicContainer.OnEnd += End;

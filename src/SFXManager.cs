@@ -188,7 +188,7 @@ public class SFXManager : MonoBehaviour
     public void PlayOneShotAudio(AudioClip clip, System.Action playFinishAction = null)
     {
 
-        SoundsAudioSource.PlayOneShot(clip, GetSoundVolume());
+        StartCoroutine(PlayAudiosSequenceCoroutine(new[] { clip }, 0, GetSoundVolume(), playFinishAction));
     }
     #endregion
 
@@ -313,7 +313,7 @@ public class SFXManager : MonoBehaviour
 
 
         item.Init(this, audioType);
-        item.Activate(audioType, clips, changeDelay, clipsPlayFinish);
+        item.Activate(audioType, clips, changeDelay, clipsPlayFinish, startDelay);
 
         // Sequences share the looped list, so StopLoopAudio also stops them.
         _allLoopedSoundsObjects.Add(item);

@@ -5,14 +5,15 @@ public class SFXManagerItemBase_PlaySequence : SFXManagerItemBase
 {
     private PlayAudioType _playAudioType;
 
-    public void Activate(PlayAudioType soundType, AudioClip[] clips, float delay, System.Action finishAction = null)
+    public void Activate(PlayAudioType soundType, AudioClip[] clips, float delay, System.Action finishAction = null, float startDelay = 0)
     {
         _playAudioType = soundType;
-        StartCoroutine(ActivateCoroutine(clips, delay, finishAction));
+        StartCoroutine(ActivateCoroutine(clips, delay, finishAction, startDelay));
     }
 
-    IEnumerator ActivateCoroutine(AudioClip[] clips, float changeDelay = 0, System.Action clipsPlayFinish = null)
+    IEnumerator ActivateCoroutine(AudioClip[] clips, float changeDelay = 0, System.Action clipsPlayFinish = null, float startDelay = 0)
     {
+        yield return new WaitForRealSeconds(startDelay);
         CallAudioPlayStarted();
 
         // An empty array skips straight to the callback, end report and deactivation.

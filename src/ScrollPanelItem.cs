@@ -64,15 +64,19 @@ public class ScrollPanelItem : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
         firstPressPos = Vector2.zero;
 
-        // A mostly vertical swipe sets neither branch, so dir keeps its last value. While dir is
-        // still 0, the else branch moves right.
+        // A mostly vertical swipe leaves the strip where it is.
         if (currentSwipe.x < 0 && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f)
         {
             dir = -1;
         }
-        if (currentSwipe.x > 0 && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f)
+        else if (currentSwipe.x > 0 && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f)
         {
             dir = 1;
+        }
+        else
+        {
+            dragging = false;
+            return;
         }
 
         if (dir < 0)
@@ -177,10 +181,10 @@ public class ScrollPanelItem : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     {
         for (int i = 0; i < list.Count; i++)
         {
-            // Random.Range with ints excludes the upper bound, so a runs from 0 to Count - 2.
+            // Random.Range with ints excludes the upper bound, so a runs from i to Count - 1.
             // Positions are swapped along with the list entries, so list order always matches the
             // on-screen layout.
-            int a = UnityEngine.Random.Range(0, list.Count - 1);
+            int a = UnityEngine.Random.Range(i, list.Count);
             Vector2 coord = list[a].anchoredPosition;
             RectTransform det = list[a];
 

@@ -46,7 +46,7 @@ public class ShiefAIGraphicContainer : MonoBehaviour
     bool one = false;
     private void Update()
     {
-        // The one flag makes the timer slip fire only once; the banana path has no such check.
+        // The one flag makes the slip fire only once, from the timer or the banana.
         if (view.timer.currentTime <= 8f && !one)
         {
             Slip();
@@ -57,7 +57,7 @@ public class ShiefAIGraphicContainer : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D other)
     {
         // Matched by GameObject name, so the banana object must be named exactly "Banana".
-        if (other.gameObject.name == "Banana")
+        if (other.gameObject.name == "Banana" && !one)
         {
             Slip();
             return;

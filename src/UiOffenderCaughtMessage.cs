@@ -53,7 +53,7 @@ public class UiOffenderCaughtMessage : MonoBehaviour {
         // The true flag makes these tweens ignore Time.timeScale, so they still run while the game
         // is paused.
         _rectTransform.DOScale(new Vector3(1f, 1f, 1f), 1f).SetUpdate(UpdateType.Normal, true);
-        _rectTransform.DOBlendableLocalRotateBy(new Vector3(1f, 1f, 0f), 1f).SetUpdate(UpdateType.Normal, true);
+        _rectTransform.DOBlendableLocalRotateBy(new Vector3(0f, 0f, 180f), 1f).SetUpdate(UpdateType.Normal, true);
 
         bool canDetention = CheckIfCanDetention();
 

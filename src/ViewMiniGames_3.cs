@@ -112,6 +112,8 @@ public class ViewMiniGames_3 : MonoBehaviour
        
         SFXManager.Instance.PlayOnceAudio(PlayAudioType.Sound, finish);
         startmusi = false;
+        // The E key can no longer finish the game a second time.
+        one = false;
         // The 6-second delay lets the finish sound play before the win panel appears.
         Invoke("Finish",6);
     }

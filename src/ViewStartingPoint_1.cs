@@ -717,7 +717,6 @@ public class ViewStartingPoint_1: MonoBehaviour {
 			Progress.shop.GetShopItem (Progress.game.thief).Bought = true;
 			Progress.thiefs.GetThief (Progress.game.thief).ObjectAvailable = true;
 			PanelStars.OnUpdateStars ();
-			tmpSound = SFXManager.Instance.PlayOnceAudio (PlayAudioType.Sound, AudioConfig.instance.GetSound ("p-122"));
 			return ObjectShop.Buy;
 		} else {
 			return ObjectShop.None;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using FenveFen;
 using UnityEngine;
@@ -70,6 +71,22 @@ public class AnalyticsTests : GameTest
         Assert.Equal(35.5f, data["time"]);
         Assert.Equal("easy", data["mode"]);
         Assert.Equal("a:b", data["url"]);
+
+        // A device whose locale writes a decimal comma sends the same numbers.
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            AnalyticsManager.LogEvent(AnalyticsEvents.LevelComplete, "time:35.5");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
+        Assert.Equal(35.5f, UnityAnalytics.Sent[1].data["time"]);
     }
 
     [Fact]

@@ -68,6 +68,7 @@ public class EndingTests : GameTest
         Time.timeScale = 0;
         Engine.Run(1);
         Assert.Equal(Vector3.one, message.transform.localScale);
+        Assert.True(message.transform.localRotation * new Vector3(0, 1, 0) == new Vector3(0, 1, 0));
         Engine.Run(1.5f);
         Assert.True(message.transform.localScale.x < 0.6f);
         Assert.Equal("Scene", SceneManager.GetActiveScene().name);

@@ -132,6 +132,9 @@ public class IdentikitTests : GameTest
         var order = p.items.Select(s => s.name).ToList();
         var wrong = new[] { "p-24", "p-25", "p-26" };
         Engine.Run(1);
+        Swipe(p, 10, 400);
+        Engine.Run(2);
+        Assert.Equal(order[2], InCentre(p));
         int k = 0;
         do
         {
@@ -179,5 +182,8 @@ public class IdentikitTests : GameTest
         Engine.Run(3);
         Assert.Equal(-600, p.Scrolpanel.anchoredPosition.x, 0);
         Assert.Equal(new float[] { 750, 900, 300, 450, 600 }, Layout());
+        Swipe(p, 0, 300);
+        Engine.Run(3);
+        Assert.Equal(-600, p.Scrolpanel.anchoredPosition.x, 0);
     }
 }

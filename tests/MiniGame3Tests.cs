@@ -170,6 +170,30 @@ public class MiniGame3Tests : GameTest
     }
 
     [Fact]
+    public void WhistleOnAnUpRunShowsTheSideSkeletonAndItsEndWalksOnAfterThePuppyWasSwitchedOffAndOn()
+    {
+        var v = Build();
+        Engine.Step();
+        v.puppy.gameObject.SetActive(false);
+        v.puppy.gameObject.SetActive(true);
+        for (int i = 1; i <= 4; i++)
+            Reveal(v, i, 0.3f);
+        Until(() => v.puppy.frontAnim.gameObject.activeSelf);
+        MovePuppy.OnWhiste();
+        Assert.True(v.puppy.sideAnim.gameObject.activeSelf);
+        Assert.False(v.puppy.frontAnim.gameObject.activeSelf);
+        Assert.Equal("Whistle", v.puppy.sideAnim.AnimationName);
+        float y = v.puppy.transform.position.y;
+        Engine.Run(0.5f);
+        Assert.Equal(y, v.puppy.transform.position.y);
+        v.puppy.sideAnim.state.RaiseEvent("WhistleStopAnim");
+        Engine.Run(0.2f);
+        Assert.True(v.puppy.transform.position.y > y);
+        Assert.True(v.puppy.frontAnim.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void CameraPointCrossedByPuppyMovesCameraAndGlassBehindPreloaderAndPlacesPuppyAtNextStart()
     {
         var v = Build();

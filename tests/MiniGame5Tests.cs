@@ -141,6 +141,11 @@ public class MiniGame5Tests : GameTest
         Assert.True(Progress.thiefs.Dog.Caught);
         Assert.True(message.PanelWin.activeSelf && message.WimGame[4].activeSelf);
         Assert.Equal(6, Progress.miniGames.CurentMiniGames);
+
+        // A second banana hits a thief who already slipped: the game does not end again.
+        Ballistic.OnStartBanana(player.startpointBanana, shief.MovePoints[shief.LineIndex - 1]);
+        Engine.Run(1.5f);
+        Assert.Equal(6, Progress.miniGames.CurentMiniGames);
         Assert.Empty(Engine.Errors);
     }
 
@@ -222,6 +227,11 @@ public class MiniGame5Tests : GameTest
         Assert.Equal(0, sr.color.a);
         Engine.Run(2.5f);
         Assert.Equal(2, player.MoveVector.x);
+
+        Progress.game.stars = 5;
+        player.ActivateSlowDown(50);
+        Assert.Equal(1, player.MoveVector.x);
+        Assert.Equal((5, 5), (Progress.game.stars, Progress.miniGames.CurentMiniGames));
     }
 
     [Fact]

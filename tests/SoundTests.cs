@@ -76,12 +76,14 @@ public class SoundTests : GameTest
     }
 
     [Fact]
-    public void SequencePlaysClipsInTurnThenCallsFinishAndEnds()
+    public void SequenceWaitsItsStartDelayPlaysClipsInTurnThenCallsFinishAndEnds()
     {
         int finished = 0;
-        var seq = SFXManager.Instance.PlayAudioSequence(PlayAudioType.Sound, new[] { Clip("a", 1), Clip("b", 0.5f) }, 0, 0.25f, () => finished++);
+        var seq = SFXManager.Instance.PlayAudioSequence(PlayAudioType.Sound, new[] { Clip("a", 1), Clip("b", 0.5f) }, 0.5f, 0.25f, () => finished++);
         var seen = Track(seq);
-        Engine.Run(1.2f);
+        Engine.Run(0.4f);
+        Assert.Empty(Engine.Played);
+        Engine.Run(1.3f);
         Assert.Equal(new[] { "a" }, Engine.Played);
         Engine.Run(0.1f);
         Assert.Equal(new[] { "a", "b" }, Engine.Played);
@@ -89,9 +91,16 @@ public class SoundTests : GameTest
         Assert.Equal(0, finished);
         Engine.Run(0.2f);
         Assert.Equal(1, finished);
-        Assert.Equal(new[] { "end" }, seen);
+        Assert.Equal(new[] { "start", "end" }, seen);
         Engine.Step();
         Assert.True(seq == null);
+
+        SFXManager.Instance.PlayOneShotAudio(Clip("c", 1), () => finished++);
+        Assert.Equal("c", Engine.Played.Last());
+        Engine.Run(0.9f);
+        Assert.Equal(1, finished);
+        Engine.Run(0.2f);
+        Assert.Equal(2, finished);
     }
 
     [Fact]

@@ -142,6 +142,21 @@ public class StartingPointTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void HeroSwitchedOffAndOnStillEndsHisLookAndLoadsMiniGame2()
+    {
+        Progress.game.thief = "Dog";
+        Progress.shop.Gold.Bought = true;
+        Build(2);
+        Engine.Run(0.1f);
+        hero.gameObject.SetActive(false);
+        hero.gameObject.SetActive(true);
+        Engine.Run(1.9f);
+        hero.ani.state.RaiseEvent("LookMagnStopAnim");
+        Engine.Run(0.2f);
+        Assert.Equal("MiniGame_2", Active);
+    }
+
     [Theory]
     [InlineData(2, 15, "p-121", false)]
     [InlineData(2, 9, "p-123", true)]

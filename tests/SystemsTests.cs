@@ -64,6 +64,13 @@ public class SystemsTests : GameTest
                 Assert.InRange(counts[i] / 20000f, weights[i] / 10 - 0.015f, weights[i] / 10 + 0.015f);
         Assert.Equal(-1, WeightedRandom.RandomW(new float[0]));
         Assert.Equal(0, WeightedRandom.PrecalculatedRandomW(new[] { 1f }));
+
+        // A thousand equal weights add up to a last bound just under 1; a draw above it picks
+        // the last one.
+        lookups = WeightedRandom.CalcLookups(Enumerable.Repeat(1f, 1000).ToArray());
+        Assert.True(lookups[999] < 1);
+        for (int i = 0; i < 1000000; i++)
+            Assert.InRange(WeightedRandom.PrecalculatedRandomW(lookups), 0, 999);
     }
 
     [Fact]

@@ -48,7 +48,7 @@ namespace FenveFen
         public virtual event Action OnRewardedCompleted;
         #endregion
 
-        public virtual string ToString()
+        public override string ToString()
         {
             return GetNetworkType().ToString();
         }
@@ -514,10 +514,12 @@ namespace FenveFen
             // the interval.
             this.NativeReadyChanged(false, true);
 
-            // The reload path already hides the ad. This keeps it hidden when it was not on screen
-            // before the refresh.
+            // The reload path hides the ad, so one that was on screen before the refresh is shown
+            // again.
             if (!native_visible)
                 HideNativeAd();
+            else
+                ShowNativeAd();
         }
 
         protected virtual void ShowNativeAd()

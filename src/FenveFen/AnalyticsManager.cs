@@ -175,7 +175,7 @@ namespace FenveFen {
                                 int value_int = 0;
                                 // Float is tried first, so whole numbers such as "120" arrive as
                                 // float.
-                                if (float.TryParse(value_str, out value_float)) {
+                                if (float.TryParse(value_str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value_float)) {
                                     value_obj = value_float;
                                     LogMessage(event_name + " param " + key + " is float");
 

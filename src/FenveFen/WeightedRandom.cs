@@ -55,8 +55,9 @@ namespace FenveFen {
             if (lo != hi) {
                 return mid;
             } else {
-                // Picks the first range whose upper bound reaches the needle.
-                return ((lookups[lo] >= needle) ? lo : lo + 1);
+                // Picks the first range whose upper bound reaches the needle; a needle above a last
+                // bound that rounding left under 1 picks the last range.
+                return ((lookups[lo] >= needle) ? lo : System.Math.Min(lo + 1, lookups.Length - 1));
             }
 
         }
