@@ -12,7 +12,7 @@ public class AnchorsSystem : MonoBehaviour
     public Anchors Anchor;
     public Vector2 Offset = Vector2.zero;
     float heightMainCamera;
-    float widtMainCamerh;
+    float widthMainCamera;
     public enum Anchors
     {
         Top, Down, left, Right
@@ -31,7 +31,7 @@ public class AnchorsSystem : MonoBehaviour
         // The view size is measured once here, and OnChangeAnchor reuses it. Size 5 at 1920x1080
         // gives a height of 10 and a width of about 17.78.
         heightMainCamera = Camera.main.orthographicSize * 2;
-        widtMainCamerh = heightMainCamera * Screen.width / Screen.height;
+        widthMainCamera = heightMainCamera * Screen.width / Screen.height;
         ChangeAnchor();
     }
     private void ChangeAnchor()
@@ -48,10 +48,10 @@ public class AnchorsSystem : MonoBehaviour
                 break;
 
             case Anchors.left:
-                transform.position = new Vector3(Camera.main.transform.position.x - widtMainCamerh / 2 + Offset.x, transform.position.y, transform.position.z);
+                transform.position = new Vector3(Camera.main.transform.position.x - widthMainCamera / 2 + Offset.x, transform.position.y, transform.position.z);
                 break;
             case Anchors.Right:
-                transform.position = new Vector3(Camera.main.transform.position.x + widtMainCamerh / 2 + Offset.x, transform.position.y, transform.position.z);
+                transform.position = new Vector3(Camera.main.transform.position.x + widthMainCamera / 2 + Offset.x, transform.position.y, transform.position.z);
                 break;
             default:
 

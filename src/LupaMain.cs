@@ -45,7 +45,7 @@ public class LupaMain : MonoBehaviour {
     public static bool soundMinigame2 = true;
     bool move = true;
     private float heightMainCamera;
-    private float widtMainCamerh;
+    private float widthMainCamera;
 
     bool click = true;
 
@@ -58,7 +58,7 @@ public class LupaMain : MonoBehaviour {
         heightMainCamera = Camera.main.orthographicSize * 2;
         // Width follows the screen aspect, e.g. orthographic size 5 on 1920x1080 gives height 10
         // and width about 17.8.
-        widtMainCamerh = heightMainCamera * Screen.width / Screen.height;
+        widthMainCamera = heightMainCamera * Screen.width / Screen.height;
 
       
             timeLeftHint = timeShowHint;
@@ -124,7 +124,7 @@ public class LupaMain : MonoBehaviour {
          
             // Keeps the glass inside the camera view, shifted by offset, measured from the camera
             // position each frame so it follows camera moves.
-            curPosition.x = Mathf.Clamp(curPosition.x, Camera.main.transform.position.x + offset.x - widtMainCamerh / 2, Camera.main.transform.position.x + offset.x + widtMainCamerh / 2);
+            curPosition.x = Mathf.Clamp(curPosition.x, Camera.main.transform.position.x + offset.x - widthMainCamera / 2, Camera.main.transform.position.x + offset.x + widthMainCamera / 2);
             curPosition.y = Mathf.Clamp(curPosition.y, Camera.main.transform.position.y + offset.y - heightMainCamera / 2, Camera.main.transform.position.y + offset.y + heightMainCamera / 2);
             transform.position = curPosition;
         }

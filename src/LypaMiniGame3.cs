@@ -31,12 +31,12 @@ public class LypaMiniGame3 : MonoBehaviour {
     public float timeLeftHint;
 
     private float heightMainCamera;
-    private float widtMainCamerh;
+    private float widthMainCamera;
     private bool showHint = false;
     private bool plaingSong = false;
     void Start() {
         heightMainCamera = Camera.main.orthographicSize * 2;
-        widtMainCamerh = heightMainCamera * Screen.width / Screen.height;
+        widthMainCamera = heightMainCamera * Screen.width / Screen.height;
         timeLeftHint = timeShowHint;
         LaserS = AudioConfig.instance.GetGameSound("P_12");
     }
@@ -63,7 +63,7 @@ public class LypaMiniGame3 : MonoBehaviour {
                        Mathf.Lerp(transform.position.x, Camera.main.ScreenToWorldPoint(Input.mousePosition).x - 0.51f, Time.deltaTime * speed)
                                 , Mathf.Lerp(transform.position.y, Camera.main.ScreenToWorldPoint(Input.mousePosition).y + 0.36f, Time.deltaTime * speed),
                                 transform.position.z);
-            curPosition.x = Mathf.Clamp(curPosition.x, Camera.main.transform.position.x + offset.x - widtMainCamerh / 2, Camera.main.transform.position.x + offset.x + widtMainCamerh / 2);
+            curPosition.x = Mathf.Clamp(curPosition.x, Camera.main.transform.position.x + offset.x - widthMainCamera / 2, Camera.main.transform.position.x + offset.x + widthMainCamera / 2);
             curPosition.y = Mathf.Clamp(curPosition.y, Camera.main.transform.position.y + offset.y - heightMainCamera / 2, Camera.main.transform.position.y + offset.y + heightMainCamera / 2);
             transform.position = curPosition;
         }
