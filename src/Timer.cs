@@ -71,11 +71,11 @@ public class Timer : MonoBehaviour
 
             // Maps remaining time to an item index; with 30 s and 6 items, 12 s left gives 12 *
             // 0.2 = 2.
-            int _items = (int)(currentTime % time * (items.Count / time));
+            int itemIndex = (int)(currentTime % time * (items.Count / time));
             // Index 0 is kept visible until the countdown ends and is hidden after the loop.
-            if (_items != 0)
+            if (itemIndex != 0)
             {
-                items[_items].SetActive(false);
+                items[itemIndex].SetActive(false);
             }
             // The soundOn flag makes the loop start only once.
             if (currentTime < 10 && !soundOn)
