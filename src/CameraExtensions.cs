@@ -8,7 +8,7 @@ public static class CameraExtensions
     /// </summary>
     public static Bounds OrthographicBounds(this Camera camera)
     {
-        float screenAspect = (float)Screen.width / (float)Screen.height;
+        float screenAspect = (float)Screen.width / Screen.height;
         float cameraHeight = camera.orthographicSize * 2;
         Bounds bounds =
          new Bounds(

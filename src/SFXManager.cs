@@ -434,7 +434,7 @@ public class SFXManager : MonoBehaviour
     /// </summary>
     public void SetMusicVolume(float newVolume)
     {
-        MusicAudioSource.volume = (float)newVolume;
+        MusicAudioSource.volume = newVolume;
         // Out-of-range input is clamped, so 1.5 becomes 1 and -0.2 becomes 0.
         MusicAudioSource.volume = Mathf.Clamp(MusicAudioSource.volume, 0, 1);
 
@@ -456,7 +456,7 @@ public class SFXManager : MonoBehaviour
 
 
 
-        SoundsAudioSource.volume = (float)newVolume;
+        SoundsAudioSource.volume = newVolume;
         SoundsAudioSource.volume = Mathf.Clamp(SoundsAudioSource.volume, 0, 1);
 
         // Zero mutes and any positive volume unmutes, which replaces a mute set by TurnOffSounds.
