@@ -10,10 +10,8 @@ public static class CameraExtensions
     {
         float screenAspect = (float)Screen.width / Screen.height;
         float cameraHeight = camera.orthographicSize * 2;
-        Bounds bounds =
-         new Bounds(
-          camera.transform.position,
-          new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
-        return bounds;
+        return new Bounds(
+         camera.transform.position,
+         new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
     }
 }

@@ -60,9 +60,7 @@ public class RoadPartsGenerator : MonoBehaviour {
 
     void SpawnRoadParts()
     {
-        RoadPartItem part = null;
-
-        part = Instantiate(RoadPartsPrefabs[_roadIndex]);
+        RoadPartItem part = Instantiate(RoadPartsPrefabs[_roadIndex]);
 
         if (_generatedRoads.Count == 0)
         {

@@ -99,8 +99,7 @@ public class UiOffenderCaughtMessage : MonoBehaviour {
         Debug.Log("Name:" + photo.Name);
         // The full texture is used with a centred pivot at 40 pixels per unit, so a 400×400 photo
         // is 10×10 units.
-        Sprite tmpSprite = Sprite.Create(photo.photo, new Rect(0, 0, photo.photo.width, photo.photo.height), new Vector2(0.5f, 0.5f), 40);
-        return tmpSprite;
+        return Sprite.Create(photo.photo, new Rect(0, 0, photo.photo.width, photo.photo.height), new Vector2(0.5f, 0.5f), 40);
     }
 
     private bool CheckIfCanDetention()

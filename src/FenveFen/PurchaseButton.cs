@@ -7,9 +7,8 @@ namespace FenveFen {
         public BillingManager.Products product = BillingManager.Products.SKU_ADMOB;
 
         void Start() {
-            bool enable = true;
             // Starts hidden when the product is already owned.
-            enable = !BillingManager.IsProductPurchased(product);
+            bool enable = !BillingManager.IsProductPurchased(product);
 
             gameObject.SetActive(enable);
 
