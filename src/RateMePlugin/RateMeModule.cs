@@ -44,7 +44,7 @@ namespace RateMePlugin
 		private bool positive;
 		private AudioSource src;
 		private bool is_shown;
-		private float last_time = -60f;
+		private float last_time = -time_interval;
 		
 		private Dictionary<Languages.Language, LocalisedData> localised_data;
 		
